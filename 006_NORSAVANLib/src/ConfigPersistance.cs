@@ -38,7 +38,7 @@ namespace NORSAVAN.Lib
         /// Construct a configuratiopMangager
         /// </summary>
         /// <param name="par_persistanceName">The name of the persistance, this will in fact be the filename of the persisance file</param>
-        public ConfigPersistance(string par_persistanceName) : this(ZalreTra.GetUserFolderPath("privonor.com"), par_persistanceName)
+        public ConfigPersistance(string par_persistanceName) : this(ZalreTra.ZalreTra.GetUserFolderPath("privonor.com"), par_persistanceName)
         {
         }
 

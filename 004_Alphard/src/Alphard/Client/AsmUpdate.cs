@@ -52,7 +52,7 @@ namespace Alphard.Client
 
         public bool IsAsmNeedUpdate(string asmUrlName)
         {
-            if (binConfig.binaryUpdateType == BinaryUpdateEnum.Inactive)
+            if (binConfig.binaryUpdateType == BinaryUpdateEnum.EveryVisit)
                 return true;
 
 
@@ -64,10 +64,10 @@ namespace Alphard.Client
             if (asmStatus == null)
                 return true;
 
-            if (binConfig.binaryUpdateType == BinaryUpdateEnum.NeverUpdateAfterLoaded)
+            if (binConfig.binaryUpdateType == BinaryUpdateEnum.Never)
                 return false;
 
-            if (binConfig.binaryUpdateType == BinaryUpdateEnum.UpdateOncePerInstance)
+            if (binConfig.binaryUpdateType == BinaryUpdateEnum.EveryOpenAlphard)
             {
                 if (asmStatus.isUptodateInThisInstance)
                     return false;
@@ -75,7 +75,7 @@ namespace Alphard.Client
                     return true;
             }
 
-            if (binConfig.binaryUpdateType == BinaryUpdateEnum.UpdateOncePerDayIntervalCountedFromLastUpdate)
+            if (binConfig.binaryUpdateType == BinaryUpdateEnum.DayInterval)
                 return IsOutOfDate(asmStatus);
 
             throw new Exception("BUG : unknown binary update enumeration.");

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Alphard.Forms
+{
+    public class AlphardComboBox : ComboBox
+    {
+    }
+}
