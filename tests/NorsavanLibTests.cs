@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Alphard.Client;
+using NORSAVAN.Lib;
+using Xunit;
+
+namespace AlphardClient.Tests
+{
+    public class ConfigPersistanceTests
+    {
+        [Fact]
+        public void ObjectIsSavedAndLoadedInUserFolder()
+        {
+            string name = Guid.NewGuid().ToString("N") + ".sav";
+            ConfigPersistance persistance = new ConfigPersistance(name);
+            Assert.False(persistance.IsHasBeenConfigured());
+
+            persistance.SaveConfiguration(new List<string> { "a", "b" });
+
+            ConfigPersistance readBack = new ConfigPersistance(name);
+            Assert.True(readBack.IsHasBeenConfigured());
+            Assert.Equal(new List<string> { "a", "b" }, (List<string>)readBack.LoadConfiguration());
+            Assert.True(File.Exists(ZalreTra.ZalreTra.GetUserFolderPath("privonor.com") + "\\" + name));
+        }
+
+        [Fact]
+        public void UserFolderIsPerUserAndRefusesEmptyCompany()
+        {
+            Assert.Equal("\\Belnodex\\" + Environment.UserName + "\\company.example", ZalreTra.ZalreTra.GetUserFolderPath("company.example"));
+            Assert.Throws<Exception>(() => ZalreTra.ZalreTra.GetUserFolderPath(string.Empty));
+        }
+    }
+
+    public class AccessLockTests
+    {
+        [Fact]
+        public void LockIsHeldUntilReleased()
+        {
+            object lockObject = new object();
+            AccessLock accessLock = new AccessLock(lockObject);
+            bool getAccess = false;
+
+            accessLock.LockAccess(ref getAccess);
+            Assert.True(getAccess);
+            Assert.False(CanEnterFromOtherThread(lockObject));
+
+            accessLock.ReleaseAccess(ref getAccess);
+            Assert.False(getAccess);
+            Assert.True(CanEnterFromOtherThread(lockObject));
+        }
+
+        private static bool CanEnterFromOtherThread(object lockObject)
+        {
+            bool entered = false;
+            Thread other = new Thread(() => { entered = Monitor.TryEnter(lockObject); if (entered) Monitor.Exit(lockObject); });
+            other.Start();
+            other.Join();
+            return entered;
+        }
+    }
+
+    [Collection("BinaryConfig.sav")]
+    public class BinaryConfigTests
+    {
+        [Fact]
+        public void SavedFieldsComeBackAndFolderIsCreated()
+        {
+            string clientFolder = Path.Combine(TestFolders.Create(), "client");
+            BinaryConfig binConfig = new BinaryConfig();
+            binConfig.clientBinaryPath = clientFolder;
+            binConfig.alphardServerAddr = "127.0.0.1";
+            binConfig.alphardServerPort = 12345;
+            binConfig.webServerPort = 8080;
+            binConfig.binaryUpdateType = BinaryUpdateEnum.DayInterval;
+            binConfig.binaryUpdateInterval = 3;
+
+            binConfig.Save();
+            BinaryConfig loaded = new BinaryConfig();
+            loaded.Load();
+
+            Assert.True(Directory.Exists(clientFolder));
+            Assert.True(loaded.IsHasBeenConfigured());
+            Assert.Equal(clientFolder, loaded.clientBinaryPath);
+            Assert.Equal("127.0.0.1", loaded.alphardServerAddr);
+            Assert.Equal(12345, loaded.alphardServerPort);
+            Assert.Equal(8080, loaded.webServerPort);
+            Assert.Equal(BinaryUpdateEnum.DayInterval, loaded.binaryUpdateType);
+            Assert.Equal(3, loaded.binaryUpdateInterval);
+        }
+    }
+}
