@@ -61,7 +61,7 @@ namespace AlphardClient.Tests
         }
     }
 
-    [Collection("BinaryConfig.sav")]
+    [Collection("per-user settings")]
     public class BinaryConfigTests
     {
         [Fact]
