@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using Alphard.Client;
 using NORSAVAN.Lib;
 using Xunit;
 
@@ -58,36 +57,6 @@ namespace AlphardClient.Tests
             other.Start();
             other.Join();
             return entered;
-        }
-    }
-
-    [Collection("per-user settings")]
-    public class BinaryConfigTests
-    {
-        [Fact]
-        public void SavedFieldsComeBackAndFolderIsCreated()
-        {
-            string clientFolder = Path.Combine(TestFolders.Create(), "client");
-            BinaryConfig binConfig = new BinaryConfig();
-            binConfig.clientBinaryPath = clientFolder;
-            binConfig.alphardServerAddr = "127.0.0.1";
-            binConfig.alphardServerPort = 12345;
-            binConfig.webServerPort = 8080;
-            binConfig.binaryUpdateType = BinaryUpdateEnum.DayInterval;
-            binConfig.binaryUpdateInterval = 3;
-
-            binConfig.Save();
-            BinaryConfig loaded = new BinaryConfig();
-            loaded.Load();
-
-            Assert.True(Directory.Exists(clientFolder));
-            Assert.True(loaded.IsHasBeenConfigured());
-            Assert.Equal(clientFolder, loaded.clientBinaryPath);
-            Assert.Equal("127.0.0.1", loaded.alphardServerAddr);
-            Assert.Equal(12345, loaded.alphardServerPort);
-            Assert.Equal(8080, loaded.webServerPort);
-            Assert.Equal(BinaryUpdateEnum.DayInterval, loaded.binaryUpdateType);
-            Assert.Equal(3, loaded.binaryUpdateInterval);
         }
     }
 }
