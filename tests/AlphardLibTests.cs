@@ -75,8 +75,8 @@ namespace AlphardClient.Tests
         [Fact]
         public void NamedConfigurationsAreKeptApartAndListed()
         {
-            string first = "first-" + Guid.NewGuid().ToString("N");
-            string second = "second-" + Guid.NewGuid().ToString("N");
+            string first = "tests-first";
+            string second = "tests-second";
 
             AlphardServerConfig config = new AlphardServerConfig();
             config.listeningPort = 1001;

@@ -21,7 +21,9 @@ namespace AlphardClient.Tests
             ConfigPersistance readBack = new ConfigPersistance(name);
             Assert.True(readBack.IsHasBeenConfigured());
             Assert.Equal(new List<string> { "a", "b" }, (List<string>)readBack.LoadConfiguration());
-            Assert.True(File.Exists(ZalreTra.ZalreTra.GetUserFolderPath("privonor.com") + "\\" + name));
+            string savedFile = ZalreTra.ZalreTra.GetUserFolderPath("privonor.com") + "\\" + name;
+            Assert.True(File.Exists(savedFile));
+            File.Delete(savedFile);
         }
 
         [Fact]
