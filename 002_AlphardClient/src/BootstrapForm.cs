@@ -402,10 +402,12 @@ namespace Alphard.Client
 
         private bool AskUserToFillConfiguration()
         {
-            frmAlphardConfigurator cfgDlg = new frmAlphardConfigurator( binConfig );
-            cfgDlg.ShowDialog();
+            using (frmAlphardConfigurator cfgDlg = new frmAlphardConfigurator( binConfig ))
+            {
+                cfgDlg.ShowDialog();
 
-            return cfgDlg.IsUserFillConfiguration();
+                return cfgDlg.IsUserFillConfiguration();
+            }
         }
 
         private void RunLaunchApplicationThread()
