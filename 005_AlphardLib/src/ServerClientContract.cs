@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Alphard.Lib
 {
@@ -44,13 +45,13 @@ namespace Alphard.Lib
         
         byte[] createHomeAddressByteArray()
         {
-            // Written as ip:port:webport:parentIp:parentPort; loadInfo splits on ':' in this
-            // order, so a value holding ':' shifts later fields.
+            // Written as ip:port:webport:parentIp:parentPort; an address holding ':' (IPv6) is
+            // written in brackets, as in a URL, so that loadInfo keeps it in one field.
             string strHomeAddressInfo =
-                listeningIP + ":" +
+                bracketAddress(listeningIP) + ":" +
                 listeningPort + ":" + 
                 webServerPort + ":" + 
-                parentListeningIP + ":" +
+                bracketAddress(parentListeningIP) + ":" +
                 parentListeningPort;
             
             char[] charInfo = strHomeAddressInfo.ToCharArray();
@@ -61,6 +62,11 @@ namespace Alphard.Lib
             return byteInfo;
         }
 
+        static string bracketAddress(string address)
+        {
+            return address.Contains(":") && !address.StartsWith("[") ? "[" + address + "]" : address;
+        }
+
         void loadInfo()
         {
             if (File.Exists(homeAddressPathName))
@@ -69,7 +75,8 @@ namespace Alphard.Lib
 				
 				string strInfo = Encoding.ASCII.GetString(byteInfo, 0, byteInfo.Length); 
 
-                string[] homeAddressInfo = strInfo.Split(':');
+                // A ':' inside [brackets] belongs to an IPv6 address and splits nothing.
+                string[] homeAddressInfo = Regex.Split(strInfo, @":(?![^\[]*\])");
 
                 fillHomeAddressInfo(homeAddressInfo);
             }
