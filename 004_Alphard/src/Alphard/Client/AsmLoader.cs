@@ -60,8 +60,8 @@ namespace Alphard.Client
         private void Reconnect()
         {
             if (!proxyError)
-                if ((alphardProxy.State != System.ServiceModel.CommunicationState.Faulted) || (alphardProxy.State != System.ServiceModel.CommunicationState.Closed)
-                        || (alphardProxy.State != System.ServiceModel.CommunicationState.Closing))
+                if ((alphardProxy.State != System.ServiceModel.CommunicationState.Faulted) && (alphardProxy.State != System.ServiceModel.CommunicationState.Closed)
+                        && (alphardProxy.State != System.ServiceModel.CommunicationState.Closing))
                     return;
             CloseProxy();
             OpenProxy();
@@ -84,7 +84,7 @@ namespace Alphard.Client
             if (alphardProxy == null)
                 return;
 
-            if (alphardProxy.State == System.ServiceModel.CommunicationState.Opened)
+            if (alphardProxy.State != System.ServiceModel.CommunicationState.Closed)
             {
                 try
                 {

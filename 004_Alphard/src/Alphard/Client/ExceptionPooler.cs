@@ -21,6 +21,7 @@ namespace Alphard.Client
             for (int i = exceptionList.Count - 1; i >= 0; i-- )
             {
                 Exception exceptionItem = exceptionList[i];
+                exceptionIndex = i;
                 exceptionToThrow = CreateExceptionLink(exceptionToThrow, exceptionItem);                             
             }
             
