@@ -11,7 +11,7 @@ namespace AlphardClient.Tests
         {
             AppParameter appParameter = AppParameterParser.Parse(new[] { "launch:AlphardBrowser a b" });
 
-            Assert.Equal("alphardbrowser", appParameter.appUrlToLaunch);
+            Assert.Equal("AlphardBrowser", appParameter.appUrlToLaunch);
             Assert.Equal("a b", appParameter.appParameter);
         }
 
@@ -20,7 +20,7 @@ namespace AlphardClient.Tests
         {
             AppParameter appParameter = AppParameterParser.Parse(new[] { "launch:DOM x", "LAUNCH:SyncAgent" });
 
-            Assert.Equal("syncagent", appParameter.appUrlToLaunch);
+            Assert.Equal("SyncAgent", appParameter.appUrlToLaunch);
             Assert.Equal(string.Empty, appParameter.appParameter);
         }
 

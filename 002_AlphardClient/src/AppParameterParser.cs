@@ -24,7 +24,7 @@ namespace Alphard.Client
                 if (appUrl != null)
                 {
                     // The first space splits the value into the application name and the rest,
-                    // e.g. "launch:DOM a b" gives "dom" and "a b".
+                    // e.g. "launch:DOM a b" gives "DOM" and "a b".
                     int index = appUrl.IndexOf(" ");
 
                     if (index < 0)
@@ -54,9 +54,8 @@ namespace Alphard.Client
 
         private static string GetValueOfArgument(string arg, string parameter)
         {
-            // The result is lower-cased and every occurrence of the prefix is removed, not only
-            // the leading one.
-            return arg.ToLower().Replace( parameter.ToLower(), "");
+            // Only the leading prefix is removed; the rest keeps its case.
+            return arg.Substring(parameter.Length);
         }
     }
 

@@ -201,8 +201,6 @@ namespace Alphard.Client
             this.appUrlComboBox.Items.Add("SyncAgent");
             this.appUrlComboBox.Items.Add(ALPHARD_SERVICE_HOST);
             this.appUrlComboBox.Items.Add(ALPHARD_SERVICE_CONFIG);
-            // ALPHARD_SERVICE_HOST is added a second time here, so it appears twice in the list.
-            this.appUrlComboBox.Items.Add(ALPHARD_SERVICE_HOST);
         }
 
         private void appUrlText_Leave(object sender, EventArgs e)
