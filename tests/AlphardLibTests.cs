@@ -67,21 +67,12 @@ namespace AlphardClient.Tests
             Assert.Equal("8080", readBack.webServerPort);
             Assert.Equal("localhost", readBack.parentListeningIP);
             Assert.Equal(12002, readBack.parentListeningPort);
-        }
 
-        [Fact]
-        public void IPv6AddressesKeepTheirFieldsInHomeAddressFile()
-        {
-            string folder = TestFolders.Create();
-            ServerClientContract contract = new ServerClientContract(folder);
+            // An IPv6 address is written in brackets and keeps the fields after it in place.
             contract.listeningIP = "::1";
-            contract.listeningPort = 12001;
-            contract.webServerPort = "8080";
             contract.parentListeningIP = "[fe80::1]";
-            contract.parentListeningPort = 12002;
-
             contract.CreateHomeAddressFile();
-            ServerClientContract readBack = new ServerClientContract(folder);
+            readBack = new ServerClientContract(folder);
 
             Assert.Equal("[::1]", readBack.listeningIP);
             Assert.Equal(12001, readBack.listeningPort);
