@@ -27,7 +27,7 @@ namespace AlphardClient.Tests
 
                 Assert.Equal("Alphard Bootstrap", form.Text);
                 Assert.StartsWith("Welcome to Alphard Bootstrap", Find(form, "welcomeLabel").Text);
-                Assert.StartsWith("Running on Microsoft.NET version : ", Find(form, "label2").Text);
+                Assert.StartsWith("Running on Microsoft.NET version : ", Find(form, "runtimeVersionLabel").Text);
                 Assert.Equal("Bootstrap is ready!", Find(form, "dashboardLabel").Text);
                 ComboBox appList = (ComboBox)Find(form, "appUrlComboBox");
                 Assert.Equal("AlphardBrowser", appList.Text);

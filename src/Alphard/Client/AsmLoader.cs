@@ -213,9 +213,9 @@ namespace Alphard.Client
         {
             UpdateApplication(assemblyUrlName);
 
-            string sourceCodeCompiledDLLPath = assemblyUpdate.CreateFilePathName(assemblyUrlName);
+            string assemblyPathName = assemblyUpdate.CreateFilePathName(assemblyUrlName);
 
-            Assembly assemblyLoaded = Assembly.LoadFrom(sourceCodeCompiledDLLPath);
+            Assembly assemblyLoaded = Assembly.LoadFrom(assemblyPathName);
 
             Call_OnAsmLoadedCompleted(assemblyLoaded, parameter);
 
@@ -434,7 +434,7 @@ namespace Alphard.Client
 
                 if (success)
                 {
-                    WriteCunkList(chunkList, outputFile);
+                    WriteChunkList(chunkList, outputFile);
                     outputFile.Close();
                     outputFile = null;
                 }
@@ -460,15 +460,15 @@ namespace Alphard.Client
 
         private void CreateFolderIfNotExist(string asmTargetFileName)
         {
-            string sourceCodeNameHeader = Path.GetDirectoryName(asmTargetFileName);
+            string asmRelativeFolder = Path.GetDirectoryName(asmTargetFileName);
             string asmTargetPath = Path.Combine(binConfig.clientBinaryPath, alphardServerAddress);
-            asmTargetPath = Path.Combine(asmTargetPath, sourceCodeNameHeader);
+            asmTargetPath = Path.Combine(asmTargetPath, asmRelativeFolder);
 
             if (!Directory.Exists(asmTargetPath))
                 Directory.CreateDirectory(asmTargetPath);
         }
 
-        private void WriteCunkList(ArrayList chunkList, FileStream outputFile)
+        private void WriteChunkList(ArrayList chunkList, FileStream outputFile)
         {
             for (int chunkIndex = 0; chunkIndex < chunkList.Count; chunkIndex += 2)
             {
@@ -555,12 +555,12 @@ namespace Alphard.Client
 
         public string CalcSpeedString()
         {
-            decimal ammountDownloadPerSecond = CalcSpeed();
+            decimal amountDownloadedPerSecond = CalcSpeed();
             string speedText;
-            if (ammountDownloadPerSecond > (1024 * 1024))
-                speedText = (ammountDownloadPerSecond / (1024 * 1024)).ToString("#,0.00") + " MB/s";
+            if (amountDownloadedPerSecond > (1024 * 1024))
+                speedText = (amountDownloadedPerSecond / (1024 * 1024)).ToString("#,0.00") + " MB/s";
             else
-                speedText = (ammountDownloadPerSecond / 1024).ToString("#,0") + " KB/s";
+                speedText = (amountDownloadedPerSecond / 1024).ToString("#,0") + " KB/s";
             return speedText;
         }
       }

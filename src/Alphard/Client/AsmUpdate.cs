@@ -40,9 +40,9 @@ namespace Alphard.Client
         public string CreateFilePathName(string par_asmUrlName)
         {
             string assemblyLocalPath = GetBinaryFolderPath();
-            string sourceInTxtFileName = UrlFileNameConverter.ConvertUrlToFileName(par_asmUrlName);
-            string fileSourcePath = Path.Combine(assemblyLocalPath, sourceInTxtFileName);
-            return fileSourcePath.ToLower();
+            string asmFileName = UrlFileNameConverter.ConvertUrlToFileName(par_asmUrlName);
+            string filePathName = Path.Combine(assemblyLocalPath, asmFileName);
+            return filePathName.ToLower();
         }
 
         public bool IsFileExist(string asmUrlName)

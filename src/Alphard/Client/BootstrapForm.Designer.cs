@@ -18,8 +18,8 @@ namespace Alphard.Client
         private AlphardButton launchButton;
         private AlphardLabel welcomeLabel;
         private AlphardComboBox appUrlComboBox;
-        private AlphardLabel label1;
-        private AlphardLabel label2;
+        private AlphardLabel appUrlLabel;
+        private AlphardLabel runtimeVersionLabel;
 
         protected override void Dispose(bool disposing)
         {
@@ -40,8 +40,8 @@ namespace Alphard.Client
             this.launchButton = new AlphardButton();
             this.welcomeLabel = new AlphardLabel();
             this.appUrlComboBox = new AlphardComboBox();
-            this.label1 = new AlphardLabel();
-            this.label2 = new AlphardLabel();
+            this.appUrlLabel = new AlphardLabel();
+            this.runtimeVersionLabel = new AlphardLabel();
             this.SuspendLayout();
             // 
             // dashboardLabel
@@ -117,25 +117,25 @@ namespace Alphard.Client
             this.appUrlComboBox.Leave += new EventHandler(this.appUrlText_Leave);
             this.appUrlComboBox.Enter += new EventHandler(this.appUrlText_Enter);
             // 
-            // label1
+            // appUrlLabel
             // 
-            this.label1.FlatStyle = FlatStyle.Flat;
-            this.label1.Location = new Point(12, 103);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(376, 18);
-            this.label1.TabIndex = 6;
-            this.label1.Text = "Please enter application to be launched:";
+            this.appUrlLabel.FlatStyle = FlatStyle.Flat;
+            this.appUrlLabel.Location = new Point(12, 103);
+            this.appUrlLabel.Name = "appUrlLabel";
+            this.appUrlLabel.Size = new Size(376, 18);
+            this.appUrlLabel.TabIndex = 6;
+            this.appUrlLabel.Text = "Please enter application to be launched:";
             // 
-            // label2
+            // runtimeVersionLabel
             // 
-            this.label2.BorderStyle = BorderStyle.FixedSingle;
-            this.label2.Dock = DockStyle.Bottom;
-            this.label2.FlatStyle = FlatStyle.Flat;
-            this.label2.Location = new Point(0, 281);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(404, 20);
-            this.label2.TabIndex = 7;
-            this.label2.TextAlign = ContentAlignment.MiddleLeft;
+            this.runtimeVersionLabel.BorderStyle = BorderStyle.FixedSingle;
+            this.runtimeVersionLabel.Dock = DockStyle.Bottom;
+            this.runtimeVersionLabel.FlatStyle = FlatStyle.Flat;
+            this.runtimeVersionLabel.Location = new Point(0, 281);
+            this.runtimeVersionLabel.Name = "runtimeVersionLabel";
+            this.runtimeVersionLabel.Size = new Size(404, 20);
+            this.runtimeVersionLabel.TabIndex = 7;
+            this.runtimeVersionLabel.TextAlign = ContentAlignment.MiddleLeft;
             // 
             // BootstrapForm
             // 
@@ -144,8 +144,8 @@ namespace Alphard.Client
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.closeButton;
             this.ClientSize = new Size(404, 301);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.runtimeVersionLabel);
+            this.Controls.Add(this.appUrlLabel);
             this.Controls.Add(this.appUrlComboBox);
             this.Controls.Add(this.welcomeLabel);
             this.Controls.Add(this.launchButton);
@@ -160,7 +160,7 @@ namespace Alphard.Client
             this.Name = "BootstrapForm";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Alphard Bootstrap";
-            this.Load += new EventHandler(this.frmInstaller_Load);
+            this.Load += new EventHandler(this.BootstrapForm_Load);
             this.FormClosing += new FormClosingEventHandler(this.BootstrapForm_FormClosing);
             this.ResumeLayout(false);
         }

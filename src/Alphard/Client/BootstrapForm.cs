@@ -106,11 +106,11 @@ namespace Alphard.Client
                 isAutoLaunchApp = true;
         }
 
-        private void frmInstaller_Load(object sender, EventArgs e)
+        private void BootstrapForm_Load(object sender, EventArgs e)
         {
             try
             {
-                this.label2.Text = "Running on Microsoft.NET version : " + Environment.Version.ToString();
+                this.runtimeVersionLabel.Text = "Running on Microsoft.NET version : " + Environment.Version.ToString();
 
                 this.welcomeLabel.Text =
                     "Welcome to Alphard Bootstrap... this is the only application you ever need to download manually to run WELTERO Alphard system. The rest would be done seamlessly just like web browser does. To start, please click Configure to setup client configuration once, then click Launch to start Alphard Browser or other applications.";

@@ -16,8 +16,8 @@ namespace Alphard.Lib
         
         static public string GetVersionDateString(string fileName)
         {
-            long l;
-            return GetVersionDateString(fileName, out l);
+            long size;
+            return GetVersionDateString(fileName, out size);
         }
         
         static public string GetVersionDateString(string fileName, out long size) 
