@@ -14,9 +14,7 @@ namespace ZalreTra
             if (companyUri == string.Empty)
                 throw new Exception("BUG : company URI must be specified, for example : company.example");
 
-            string path = "\\Belnodex\\" + Environment.UserName + "\\" + companyUri;
-
-            return path;
+            return "\\Belnodex\\" + Environment.UserName + "\\" + companyUri;
         }
     }
 }

@@ -93,8 +93,7 @@ namespace Alphard.Client
 
         private AsmStatus GetAsmStatus(string asmPathName)
         {
-            AsmStatus asmStatusFound = asmStatusList.Find(asmStatus => asmStatus.asmPathName == asmPathName);
-            return asmStatusFound;
+            return asmStatusList.Find(asmStatus => asmStatus.asmPathName == asmPathName);
         }
 
         public void MarkAsmUptodateInThisInstance(string asmUrlName)

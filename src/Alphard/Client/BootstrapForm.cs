@@ -557,8 +557,7 @@ namespace Alphard.Client
 
         private string GetDirectoryOnly( string appPathName)
         {
-            FileInfo fileInfo = new FileInfo(appPathName);
-            return fileInfo.DirectoryName;
+            return new FileInfo(appPathName).DirectoryName;
         }
 
         private void ShowLaunchingMessage(string appUrlToLaunch)

@@ -31,8 +31,7 @@ namespace Alphard.Lib
         static public DateTime GetVersionDateTime(string versionDateString)
         {
             string datePart = GetDatePart(versionDateString);
-            DateTime time = CreateDateTime(datePart);
-            return time;
+            return CreateDateTime(datePart);
         }
         
         static string CreateVersionDateString(FileInfo fileInfo, FileVersionInfo fileVersionInfo)
@@ -128,14 +127,13 @@ namespace Alphard.Lib
         static DateTime CreateDateTime(string datePart)
         {
             // Offsets 9, 11 and 13 skip the dot at index 8 of the date format.
-            DateTime time1 = new DateTime(
+            return new DateTime(
                 Convert.ToInt32(datePart.Substring(0, 4)),
                 Convert.ToInt32(datePart.Substring(4, 2)),
                 Convert.ToInt32(datePart.Substring(6, 2)),
                 Convert.ToInt32(datePart.Substring(9, 2)),
                 Convert.ToInt32(datePart.Substring(11, 2)),
                 Convert.ToInt32(datePart.Substring(13, 2)));
-            return time1;
         }
 
     }

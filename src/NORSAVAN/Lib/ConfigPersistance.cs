@@ -44,10 +44,9 @@ namespace NORSAVAN.Lib
 
         public ConfigPersistance(string path, string par_persistanceName)
         {
-            string persistanceFolder = path;
-            CreateFolderIfNotExist(persistanceFolder);
+            CreateFolderIfNotExist(path);
 
-            persistanceName = persistanceFolder + "\\" + par_persistanceName;
+            persistanceName = path + "\\" + par_persistanceName;
         }
 
         /// <summary>
@@ -138,8 +137,7 @@ namespace NORSAVAN.Lib
         private IFormatter GetFormatter()
         {
             StreamingContext sc = new StreamingContext(StreamingContextStates.Persistence);
-            IFormatter formatter = new BinaryFormatter(null, sc);
-            return formatter;
+            return new BinaryFormatter(null, sc);
         }
 
         /// <summary>
