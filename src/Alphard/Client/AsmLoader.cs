@@ -311,7 +311,7 @@ namespace Alphard.Client
 
         private void DownloadListOfFile(List<AssemblyInfo> assemblyToBeUpdatedList, string suffixUrlName)
         {
-            Call_OnDownloadInProgress(0, 0, 0, new TimeSpan(0));
+            Call_OnDownloadInProgress(0, 0, 0, TimeSpan.Zero);
             ResetDownloadProgress(assemblyToBeUpdatedList);
 
             foreach (AssemblyInfo assemblyToBeUpdated in assemblyToBeUpdatedList)

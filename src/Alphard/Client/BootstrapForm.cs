@@ -190,7 +190,7 @@ namespace Alphard.Client
 
         private void FillWithAppList()
         {
-            this.appUrlComboBox.Items.Add("AlphardBrowser");
+            this.appUrlComboBox.Items.Add(ALPHARD_APP);
             this.appUrlComboBox.Items.Add("BnAppServer");
             this.appUrlComboBox.Items.Add("BnClientConfig");
             this.appUrlComboBox.Items.Add("BnServerConfig");

@@ -39,7 +39,7 @@ namespace Alphard.Lib
                 {
                     // Skipping empty parts keeps "a\\\\b\\x.dll" under serverPath as
                     // serverPath\a\b rather than adding blank segments.
-                    if (part != string.Empty) ret = ret + '\\' + part;
+                    if (part != string.Empty) ret = ret + DIRECTORY_SEPARATOR + part;
                 }
             
                 string justFileName = System.IO.Path.GetFileName(asmFileName);
